@@ -1,0 +1,36 @@
+using System.Net;
+using System.IO;
+
+namespace JaltaFen.ClientLibrary.Command
+{
+    /// <summary>
+    /// 使用Put方式的REST命令
+    /// </summary>
+    public class RESTPutCommand:RESTCommand
+    {
+        public RESTPutCommand()
+        {
+            this.method = "PUT";
+        }
+
+        public override void ConfigRequest(HttpWebRequest request)
+        {
+            try
+            {
+                // The whole buffer is written as the body; a null putBuffer or a write failure is
+                // swallowed, and the request is still sent.
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(putBuffer, 0, putBuffer.Length);
+                    stream.Close();
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// This must be set before ConfigRequest runs.
+        /// </summary>
+        public byte[] putBuffer { get; set; }
+    }
+}
