@@ -59,6 +59,41 @@ namespace JaltaFen.ShareRibbon
         }
     }
 
+    [ConfigurationCollection(typeof(UploadFileElement), CollectionType = ConfigurationElementCollectionType.BasicMap)]
+    public class UploadFileCollection : ConfigurationElementCollection
+    {
+        protected override ConfigurationElement CreateNewElement()
+        {
+            return new UploadFileElement();
+        }
+
+        protected override object GetElementKey(ConfigurationElement element)
+        {
+            return ((UploadFileElement)element).LocalPath;
+        }
+
+        /// <summary>
+        /// 未上传过的路径返回null
+        /// </summary>
+        public UploadFileElement this[string localPath]
+        {
+            get
+            {
+                return (UploadFileElement)base.BaseGet(localPath);
+            }
+
+            set
+            {
+                var record = this.BaseGet(localPath);
+                if (record != null)
+                {
+                    BaseRemove(localPath);
+                }
+                BaseAdd(value);
+            }
+        }
+    }
+
     /// <summary>
     /// A recently used cloud file and its folder.
     /// </summary>
@@ -127,5 +162,31 @@ namespace JaltaFen.ShareRibbon
             return p.LastDate.CompareTo(this.LastDate);
         }
 
+    }
+
+    [ConfigurationCollection(typeof(RecentFileElement), CollectionType = ConfigurationElementCollectionType.BasicMap)]
+    public class RecentFileCollection : ConfigurationElementCollection
+    {
+        protected override ConfigurationElement CreateNewElement()
+        {
+            return new RecentFileElement();
+        }
+
+        protected override object GetElementKey(ConfigurationElement element)
+        {
+            return ((RecentFileElement)element).FileID;
+        }
+
+        /// <summary>
+        /// 添加最近打开的文件，同一文件ID的记录被替换
+        /// </summary>
+        public void Add(RecentFileElement element)
+        {
+            if (this.BaseGet(element.FileID) != null)
+            {
+                BaseRemove(element.FileID);
+            }
+            BaseAdd(element);
+        }
     }
 }

@@ -192,7 +192,7 @@ namespace JaltaFen.ShareRibbon
             base.Controls.Add(this.groupBox2);
             base.Controls.Add(this.groupBox1);
             base.Controls.Add(this.label1);
-            base.Icon = (Icon) resources.GetObject("$this.Icon");
+            base.Icon = (System.Drawing.Icon) resources.GetObject("$this.Icon");
             base.MaximizeBox = false;
             base.MaximumSize = new Size(0x1db, 300);
             base.MinimizeBox = false;

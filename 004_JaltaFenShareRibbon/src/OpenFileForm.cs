@@ -1,7 +1,5 @@
 using JaltaFen.Business;
 using JaltaFen.ClientLibrary.Entities;
-using JaltaFen.ClientLibrary.WebService;
-using JaltaFen.ExceptionHandling;
 using JaltaFen.ShareRibbon.Properties;
 using System;
 using System.Collections.Generic;
@@ -41,15 +39,15 @@ namespace JaltaFen.ShareRibbon
             this.trvRecentFiles.ImageList = new ImageList();
             switch (BusinessManager.AddInType)
             {
-                case ApplicationType.Excel:
+                case ApplicationType.AddInForExcel:
                     key = FileHelper.FileTypeName(FileType.Excel);
                     bmp = Resources.excel;
                     break;
-                case ApplicationType.Word:
+                case ApplicationType.AddInForWord:
                     key = FileHelper.FileTypeName(FileType.Word);
                     bmp = Resources.word;
                     break;
-                case ApplicationType.PowerPoint:
+                case ApplicationType.AddInForPowerPoint:
                     key = FileHelper.FileTypeName(FileType.PowerPoint);
                     bmp = Resources.powerpoint;
                     break;
@@ -59,13 +57,13 @@ namespace JaltaFen.ShareRibbon
             string appName = null;
             switch (BusinessManager.AddInType)
             {
-                case ApplicationType.Excel:
+                case ApplicationType.AddInForExcel:
                     appName = "Excel";
                     break;
-                case ApplicationType.Word:
+                case ApplicationType.AddInForWord:
                     appName = "Word";
                     break;
-                case ApplicationType.PowerPoint:
+                case ApplicationType.AddInForPowerPoint:
                     appName = "PowerPoint";
                     break;
             }
@@ -219,7 +217,7 @@ namespace JaltaFen.ShareRibbon
                     tNode.ImageKey = defaultFileKey;
                     tNode.SelectedImageKey = defaultFileKey;
 
-                    if (fType != FileType.Unknown)
+                    if (fType != FileType.Unknow)
                     {
                         tNode.ImageKey = FileHelper.FileTypeName(fType);
                         tNode.SelectedImageKey = FileHelper.FileTypeName(fType);
@@ -236,15 +234,15 @@ namespace JaltaFen.ShareRibbon
                     {
                         switch (BusinessManager.AddInType)
                         {
-                            case ApplicationType.Excel:
+                            case ApplicationType.AddInForExcel:
                                 if (fType != FileType.Excel)
                                     continue;
                                 break;
-                            case ApplicationType.Word:
+                            case ApplicationType.AddInForWord:
                                 if (fType != FileType.Word)
                                     continue;
                                 break;
-                            case ApplicationType.PowerPoint:
+                            case ApplicationType.AddInForPowerPoint:
                                 if (fType != FileType.PowerPoint)
                                     continue;
                                 break;

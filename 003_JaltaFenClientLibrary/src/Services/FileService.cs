@@ -392,8 +392,7 @@ namespace JaltaFen.ClientLibrary.Services
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
             XmlElement element = (XmlElement)client.ExecCommand(command, headers);
 
-            // Always returns true whatever the server answered.
-            return true;
+            return command.isExecSucceed;
         }
         #endregion
 
@@ -416,8 +415,7 @@ namespace JaltaFen.ClientLibrary.Services
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
             XmlElement element = (XmlElement)client.ExecCommand(command, headers);
 
-            // Always returns true whatever the server answered.
-            return true;
+            return command.isExecSucceed;
         }
 
         /// <summary>

@@ -15,4 +15,14 @@ namespace Microsoft.Office.Core
         [return: MarshalAs(UnmanagedType.BStr)]
         string GetCustomUI([In, MarshalAs(UnmanagedType.BStr)] string RibbonID);
     }
+
+    [ComImport, TypeIdentifier, Guid("000C03A7-0000-0000-C000-000000000046")]
+    public interface IRibbonUI
+    {
+    }
+
+    [ComImport, TypeIdentifier, Guid("000C0395-0000-0000-C000-000000000046")]
+    public interface IRibbonControl
+    {
+    }
 }
