@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -109,6 +110,17 @@ namespace JaltaFen.Tests
             foreach (XAttribute image in elements.SelectMany(e => e.Attributes()).Where(a => a.Name.LocalName == "image"))
             {
                 Assert.NotNull(resources.GetObject(image.Value));
+            }
+        }
+    
+        [Fact]
+        public void EveryForm_FindsItsIcon()
+        {
+            var forms = typeof(Ribbon).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(System.Windows.Forms.Form))).ToList();
+            Assert.Equal(9, forms.Count);
+            foreach (Type form in forms)
+            {
+                Assert.IsType<System.Drawing.Icon>(new ComponentResourceManager(form).GetObject("$this.Icon"));
             }
         }
     }

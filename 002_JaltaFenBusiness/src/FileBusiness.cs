@@ -97,6 +97,7 @@ namespace JaltaFen.Business
             string md5 = CalculateMD5(fileBinary);
 
             FileInfo fileInfo = new FileInfo(path);
+            fileInfo.Refresh();
             //删除临时文件
             System.IO.File.Delete(path);
 
@@ -193,7 +194,7 @@ namespace JaltaFen.Business
         /// <param name="path"></param>
         public void DownloadFileAsync(string url, string path, FileService.ProgressChangedEventHandler progressChangeHandle, FileService.CompletedEventHandler completedHandle)
         {
-            string name = path.Split('\\').LastOrDefault();
+            string name = path.Split('\\', '/').LastOrDefault();
             string dir = path.Substring(0, path.Length - name.Length);
             if (!Directory.Exists(dir))
             {
