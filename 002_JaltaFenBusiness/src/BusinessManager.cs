@@ -1,3 +1,4 @@
+using System;
 using JaltaFen.ClientLibrary.Services;
 using JaltaFen.ClientLibrary;
 
@@ -12,8 +13,8 @@ namespace JaltaFen.Business
 
         private static RESTClient Client = new RESTClient("YOUR_APP_KEY",
                                                 "YOUR_APP_SECRET",
-                                                "api.service.example",
-                                                80);
+                                                Environment.GetEnvironmentVariable("JALTAFEN_API_HOST") ?? "api.service.example",
+                                                int.Parse(Environment.GetEnvironmentVariable("JALTAFEN_API_PORT") ?? "80"));
         public static ApplicationType AddInType { get; set; }
         
         private static UserBusiness userBusiness = null;
