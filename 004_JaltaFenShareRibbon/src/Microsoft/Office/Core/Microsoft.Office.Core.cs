@@ -8,7 +8,7 @@ namespace Microsoft.Office.Core
     /// The GUID must match the Office interface. GetCustomUI returns ribbon XML for the given
     /// ribbon ID.
     /// </summary>
-    [ComImport, TypeIdentifier, Guid("000C0396-0000-0000-C000-000000000046")]
+    [ComImport, Guid("000C0396-0000-0000-C000-000000000046")]
     public interface IRibbonExtensibility
     {
         [DispId(1)]
@@ -16,12 +16,12 @@ namespace Microsoft.Office.Core
         string GetCustomUI([In, MarshalAs(UnmanagedType.BStr)] string RibbonID);
     }
 
-    [ComImport, TypeIdentifier, Guid("000C03A7-0000-0000-C000-000000000046")]
+    [ComImport, Guid("000C03A7-0000-0000-C000-000000000046")]
     public interface IRibbonUI
     {
     }
 
-    [ComImport, TypeIdentifier, Guid("000C0395-0000-0000-C000-000000000046")]
+    [ComImport, Guid("000C0395-0000-0000-C000-000000000046")]
     public interface IRibbonControl
     {
     }
