@@ -88,10 +88,7 @@ namespace RegisterAddIn
                 // Since RegistryValueKind is of type Dword,
                 // and has up limit of 
                 // int.MaxValue, counter is capped at int.MaxValue
-                if ((int)counterValue != int.MaxValue)
-                {
-                    counter = (int)counterValue + 1;
-                }
+                counter = (int)counterValue == int.MaxValue ? int.MaxValue : (int)counterValue + 1;
 
             }
             instructionKey.SetValue("Count", counter);
