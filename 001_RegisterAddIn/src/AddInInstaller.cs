@@ -88,6 +88,7 @@ namespace RegisterAddIn
                 // Since RegistryValueKind is of type Dword,
                 // and has up limit of 
                 // int.MaxValue, counter is capped at int.MaxValue
+                counter = (int)counterValue;
                 if ((int)counterValue != int.MaxValue)
                 {
                     counter = (int)counterValue + 1;
