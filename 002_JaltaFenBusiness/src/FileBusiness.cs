@@ -120,6 +120,8 @@ namespace JaltaFen.Business
 
             //在文件夹下创建上传任务
             UploadFile uploadFile = fileService.CreateUploadFile(folder, fileID, filename, fileBinary.Length, md5, fileInfo.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss"), path, localPath);
+            if (uploadFile == null)
+                return false;
 
             //需要上传文件
             if (uploadFile.fileDataExists != 1)
