@@ -228,7 +228,7 @@ namespace JaltaFen.CloudServer
                     new XElement("sessionSecret", sessions[key].Secret), new XElement("keepAlive", Setting("KeepAlive")));
             }
 
-            // 其余的调用都要验证会话签名：对 "http://host:port/path" 的签名，与 RESTClient.CalculateSignature 相同
+            // Every other call is signed as RESTClient.CalculateSignature signs it, over "http://host:port/path"
             Session session;
             string sessionKey = request.Headers["SessionKey"] ?? "";
             if (!sessions.TryGetValue(sessionKey, out session))
@@ -284,7 +284,7 @@ namespace JaltaFen.CloudServer
                     return new XElement("userLogout");
 
                 case "listFiles.action":
-                    // fileType：0 文件夹和文件，1 只有文件，2 只有文件夹
+                    // fileType: 0 folders and files (OpenFileForm), 1 files only (FileBusiness.SaveFile), 2 folders only (SaveFileForm)
                     long fileType = number("fileType");
                     IEnumerable<Item> list = children(folderOrRoot(number("folderId"))).Where(i => fileType == 0 || i.IsFolder == (fileType == 2));
                     return new XElement("listFiles", new XElement("fileList", list.OrderBy(i => !i.IsFolder).ThenBy(i => i.Name, StringComparer.Ordinal).Select(ToXml)));
@@ -337,7 +337,7 @@ namespace JaltaFen.CloudServer
                     return new XElement("uploadFile", new XElement("uploadFileId", upload.Id), new XElement("fileUploadUrl", site + "/uploadFileData.action"),
                         new XElement("fileCommitUrl", site + "/commitUploadFile.action"), new XElement("fileDataExists", exists ? 1 : 0));
                 case "uploadFileData.action":
-                    // Edrive-UploadFileRange 为 "start-end"，end 含在内；空文件为 "0--1"
+                    // Edrive-UploadFileRange is "start-end" with end inclusive; an empty file sends "0--1"
                     upload = FindUpload(owner, request.Headers["Edrive-UploadFileId"]);
                     string range = request.Headers["Edrive-UploadFileRange"] ?? "";
                     int dash = range.IndexOf('-', 1);
