@@ -141,8 +141,7 @@ namespace JaltaFen.CloudServer
             catch (Exception e)
             {
                 Console.Error.WriteLine(e);
-                response.StatusCode = 500;
-                response.Close();
+                response.Abort();
             }
         }
 
@@ -161,8 +160,11 @@ namespace JaltaFen.CloudServer
             string site = string.Format("http://{0}:{1}", request.Url.Host, request.Url.Port);
             byte[] body = ReadBody(request);
             string raw = request.HttpMethod == "POST" ? Encoding.UTF8.GetString(body) : request.RawUrl.Split('?').Skip(1).FirstOrDefault() ?? "";
-            Dictionary<string, string> p = raw.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(pair => pair.Split(new[] { '=' }, 2))
-                .ToDictionary(kv => Uri.UnescapeDataString(kv[0]), kv => kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "");
+            Dictionary<string, string> p = new Dictionary<string, string>();
+            foreach (string[] kv in raw.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(pair => pair.Split(new[] { '=' }, 2)))
+            {
+                p[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
+            }
             Func<string, string> text = name => p.ContainsKey(name) ? p[name] : "";
             Func<string, long> number = name =>
             {
