@@ -7,12 +7,13 @@ using Xunit;
 
 namespace JaltaFen.Tests
 {
+    [Collection("CloudServer")]
     public class ThisAddInTests
     {
         [Fact]
         public void ThisAddIn_WiresFileBusinessToTheHostsActiveDocument()
         {
-            TestEnvironment.Ensure();
+            CloudServerFixture.Ensure();
             string dir = Path.Combine(Path.GetTempPath(), "jaltafen-addin-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             try
