@@ -79,7 +79,7 @@ namespace JaltaFen.Tests
             // UpgradeProgressForm downloads the package from the offered URL
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "upgrade.exe");
             long total = Download((progress, completed) => Files.DownloadFileAsync(Assert.Single(offers), path, progress, completed));
-            byte[] package = System.IO.File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "upgrade-package.txt"));
+            byte[] package = System.IO.File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpgradePackage.exe"));
             Assert.Equal(package, System.IO.File.ReadAllBytes(path));
             Assert.Equal(package.Length, total);
         }
