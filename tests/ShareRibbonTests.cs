@@ -64,9 +64,21 @@ namespace JaltaFen.Tests
                 record.RecentFiles.Add(new RecentFileElement { FileID = 80, FileName = "a.docx", FolderID = 8, FolderPath = "文件管理\\B", LastDate = written });
                 record.RecentFiles.Add(new RecentFileElement { FileID = 80, FileName = "a2.docx", FolderID = 8, FolderPath = "文件管理\\B", LastDate = written });
                 record.RecentFiles.Add(new RecentFileElement { FileID = 90, FileName = "b.xlsx", FolderID = -11, FolderPath = "文件管理", LastDate = written });
+                config.UsersSection.User.UserName = "user@mail.example";
+                config.UsersSection.User.IsAutoLogin = true;
+                config.UsersSection.User.IsAutoCheckVersion = false;
                 config.Save();
 
-                var reloaded = new FreshConfiguration().UsersSection.Users["user@mail.example"];
+                // A later process that changes one part only keeps what it loaded and did not touch.
+                var second = new FreshConfiguration();
+                second.UsersSection.Users["user@mail.example"].RecentFiles.Add(new RecentFileElement { FileID = 100, FileName = "c.pptx", FolderID = 8, FolderPath = "文件管理\\B", LastDate = written });
+                second.Save();
+
+                var third = new FreshConfiguration();
+                Assert.Equal("user@mail.example", third.UsersSection.User.UserName);
+                Assert.True(third.UsersSection.User.IsAutoLogin);
+                Assert.False(third.UsersSection.User.IsAutoCheckVersion);
+                var reloaded = third.UsersSection.Users["user@mail.example"];
                 UploadFileElement upload = reloaded.UploadFiles["C:\\docs\\a.docx"];
                 Assert.Single(reloaded.UploadFiles);
                 Assert.Equal(8, upload.FolderID);
@@ -76,7 +88,7 @@ namespace JaltaFen.Tests
                 Assert.Null(reloaded.UploadFiles["C:\\docs\\other.docx"]);
 
                 var recent = reloaded.RecentFiles.Cast<RecentFileElement>().OrderBy(f => f.FileID).ToList();
-                Assert.Equal(new[] { "a2.docx", "b.xlsx" }, recent.Select(f => f.FileName));
+                Assert.Equal(new[] { "a2.docx", "b.xlsx", "c.pptx" }, recent.Select(f => f.FileName));
                 Assert.Equal(-11, recent[1].FolderID);
             }
             finally

@@ -73,7 +73,7 @@ namespace JaltaFen.ShareRibbon
 
         public void Save()
         {
-            this.config.Save();
+            this.config.Save(ConfigurationSaveMode.Full);
         }
 
 
