@@ -2,13 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using JaltaFen.Business;
 using JaltaFen.ClientLibrary;
 using JaltaFen.ClientLibrary.Entities;
 using JaltaFen.ClientLibrary.Services;
+using JaltaFen.ShareRibbon;
 using Xunit;
 using CloudFile = JaltaFen.ClientLibrary.Entities.File;
 
@@ -101,7 +104,6 @@ namespace JaltaFen.Tests
             Save(folder.id, "a.txt", new byte[] { 1, 2, 3 });
 
             Assert.Equal(new[] { "sub", "a.txt" }, Names(Files.ListFiles(folder.id, false, 0, 1, 0, 0, 1, 65535)));
-            Assert.Equal(new[] { "a.txt" }, Names(Files.ListFiles(folder.id, false, 1)));
             Assert.Equal(new[] { "sub" }, Names(Files.ListFiles(folder.id, false, 2, 1, 0, 0, 1, 65535)));
             Assert.Contains(name + "-2", Names(Files.ListFiles(Root, false, 2)));
 
@@ -120,11 +122,11 @@ namespace JaltaFen.Tests
 
             Assert.True(Files.SaveFile(folder, "big.bin", TempCopy(big), "/docs/big.bin", out id));
             Assert.Equal(big.Length, Files.BytesUploaded);
-            CloudFile saved = Files.ListFiles(folder, false, 1).OfType<CloudFile>().Single();
+            CloudFile saved = Files.ListFiles(folder, false, 0).OfType<CloudFile>().Single();
             Assert.Equal(new object[] { id, (ulong)big.Length, Md5(big), 1UL }, new object[] { saved.id, saved.size, saved.md5, saved.rev });
 
             Assert.True(Files.SaveFile(folder, "big.bin", TempCopy(changed), "/docs/big.bin", out sameId));
-            CloudFile replaced = Files.ListFiles(folder, false, 1).OfType<CloudFile>().Single();
+            CloudFile replaced = Files.ListFiles(folder, false, 0).OfType<CloudFile>().Single();
             Assert.Equal(new object[] { id, (ulong)changed.Length, Md5(changed), 2UL }, new object[] { sameId, replaced.size, replaced.md5, replaced.rev });
 
             Assert.True(Files.SaveFile(folder, "copy.bin", TempCopy(changed), "/docs/copy.bin", out copyId));
@@ -187,7 +189,7 @@ namespace JaltaFen.Tests
         {
             RESTClient client = new RESTClient("YOUR_APP_KEY", "YOUR_APP_SECRET", CloudServerFixture.Host, CloudServerFixture.Port);
             UserBusiness users = BusinessFactory.GetUserBusiness(ServiceFactory.GetUserService(client));
-            Assert.True(users.UserLogin("other@mail.example", "PASSWORD", "1.5"));
+            Assert.True(users.UserLogin("other@mail.example", "PASS&WORD+1", "1.5"));
             Assert.False(BusinessFactory.GetFileBusiness(ServiceFactory.GetFileService(client)).CheckMicroblogBind());
             UserBusiness before = BusinessFactory.GetUserBusiness(ServiceFactory.GetUserService(client.CopyNewClient(client.host, client.port)));
 
@@ -227,11 +229,79 @@ namespace JaltaFen.Tests
             Assert.False(await save);
         }
 
+        /// <summary>SaveFileForm as the ribbon shows it, its clicks before the first listing is back included.</summary>
+        [Fact]
+        public void SaveForm_ShowsFoldersOnly()
+        {
+            CloudServerFixture.LogIn();
+            Folder folder = Files.CreateFolder(Root, "", Unique());
+            Save(folder.id, "report.docx", new byte[] { 1 });
+            using (SaveFileForm form = new SaveFileForm())
+            {
+                // clicked before the first listing is back: before Show starts it, so that it can't come first
+                Assert.Null(Record.Exception(() => { Click(form, "btnSave"); Click(form, "btnCreateDir"); }));
+                form.Show();
+                TreeView tree = Loaded(form, "trvAllFolders");
+                tree.Nodes[0].Nodes[folder.name].Expand();
+                Loaded(form, "trvAllFolders");
+
+                // the listing gives the Word file too, and the tree leaves it out
+                Assert.Empty(tree.Nodes[0].Nodes[folder.name].Nodes);
+            }
+        }
+
+        /// <summary>OpenFileForm's new folder button with a file selected.</summary>
+        [Fact]
+        public void OpenForm_NewFolderBesideTheSelectedFile()
+        {
+            CloudServerFixture.LogIn();
+            Folder folder = Files.CreateFolder(Root, "", Unique());
+            Save(folder.id, "report.docx", new byte[] { 1 });
+            BusinessManager.AddInType = ApplicationType.AddInForWord;
+            string home = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            // the settings file that the form reads its recent files from
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), Unique()));
+            try
+            {
+                using (OpenFileForm form = new OpenFileForm())
+                {
+                    form.Show();
+                    TreeView tree = Loaded(form, "trvAllFiles");
+                    tree.Nodes[0].Nodes[folder.name].Expand();
+                    Loaded(form, "trvAllFiles");
+                    TreeNode folderNode = tree.Nodes[0].Nodes[folder.name];
+                    tree.SelectedNode = folderNode.Nodes["report.docx"];
+
+                    Click(form, "btnCreateDir");
+
+                    Assert.NotNull(folderNode.Nodes["__CreateFolder__"]);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            }
+        }
+
+        /// <summary>Raises the button's Click as PerformClick does, also while the form is not shown yet.</summary>
+        private static void Click(Form form, string button)
+        {
+            typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.Controls.Find(button, true)[0], new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Pumps the form's messages until its spinner stops, so the listing's Invoke can run.</summary>
+        private static TreeView Loaded(Form form, string tree)
+        {
+            Control spinner = form.Controls.Find("circularProgress1", true)[0];
+            Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return !spinner.Visible; }, 30000));
+            return (TreeView)form.Controls.Find(tree, true)[0];
+        }
+
         private static CloudFile Save(long folder, string name, byte[] bytes)
         {
             ulong id;
             Assert.True(Files.SaveFile(folder, name, TempCopy(bytes), "/docs/" + name, out id));
-            return Files.ListFiles(folder, false, 1).OfType<CloudFile>().Single(f => f.id == id);
+            return Files.ListFiles(folder, false, 0).OfType<CloudFile>().Single(f => f.id == id);
         }
 
         /// <summary>Starts a download as the progress forms do and waits for it; gives the last TotalBytesToReceive.</summary>

@@ -15,7 +15,7 @@ namespace JaltaFen.Tests
     internal static class CloudServerFixture
     {
         public const string Host = "127.0.0.1";
-        // The first user of stubs/CloudServer/users.xml; other@mail.example has no microblog account bound.
+        // The first user of stubs/CloudServer/users.xml; other@mail.example has no microblog account bound and "PASS&WORD+1" as password.
         public const string UserName = "user@mail.example";
         public const string Password = "PASSWORD";
         public static readonly int Port;

@@ -46,7 +46,7 @@ namespace JaltaFen.Business
         /// <returns></returns>
         public FileList ListFiles(long folderID = 0, bool recursive = false, uint fileType = 0, uint iconOption = 1, uint mediaType = 0, uint mediaAttr = 0, uint pageNum = 1, uint pageSize = 65535)
         {
-            return fileService.ListFiles(folderID, recursive, fileType, iconOption, mediaType, mediaAttr, 1, 65535);
+            return fileService.ListFiles(folderID, recursive, fileType, iconOption, mediaType, mediaAttr, pageNum, pageSize);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace JaltaFen.Business
             ulong fileID = 0;
 
             //查看 folder下的所有文件
-            FileList files = this.ListFiles(folder, false, 1);
+            FileList files = this.ListFiles(folder, false, 0);
             foreach (object item in files)
             {
                 if (item is File)
@@ -144,7 +144,10 @@ namespace JaltaFen.Business
                     //拷贝待上传的文件块
                     System.Array.Copy(fileBinary, start, temp, 0, length);
                     //进行上传
-                    fileService.UploadFile(uploadFile.fileUploadUrl, temp, uploadFile.uploadFileID, start, (start + length) - 1);
+                    if (!fileService.UploadFile(uploadFile.fileUploadUrl, temp, uploadFile.uploadFileID, start, (start + length) - 1))
+                    {
+                        return false;
+                    }
                     start += length;
 
                     BytesUploaded = start;
@@ -226,9 +229,9 @@ namespace JaltaFen.Business
             return fileService.RenameFolder(folderID, folderName);
         }
 
-        public void DeleteFolder(long folderID)
+        public bool DeleteFolder(long folderID)
         {
-            fileService.DeleteFolder(folderID);
+            return fileService.DeleteFolder(folderID);
         }
 
         /// <summary>
@@ -239,9 +242,9 @@ namespace JaltaFen.Business
             return fileService.RenameFile(fileID, fileName);
         }
 
-        public void DeleteFile(ulong fileID)
+        public bool DeleteFile(ulong fileID)
         {
-            fileService.DeleteFile(fileID);
+            return fileService.DeleteFile(fileID);
         }
 
         public bool ShareFileToMobile(ulong fileID, string[] numbers)

@@ -64,10 +64,12 @@ namespace JaltaFen.Business
         {
             string productName = "";
             string productVersion = "";
-            RegistryKey reg = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default);
-            reg = reg.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
+            RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default);
+            RegistryKey reg = baseKey.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
             productName = reg.GetValue("ProductName").ToString();
             productVersion = reg.GetValue("CurrentVersion").ToString();
+            reg.Close();
+            baseKey.Close();
             //limit productName length to 20
             if (productName.Length > 20)
             {

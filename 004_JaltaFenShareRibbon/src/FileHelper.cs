@@ -117,14 +117,14 @@ namespace JaltaFen.ShareRibbon
                 return type;
             }
 
-            exts = new string[] { "wav", "mp3", "wma", "ogg", "ape", "acc" };
+            exts = new string[] { "wav", "mp3", "wma", "ogg", "ape", "aac" };
             if (IsFileExt(extName, exts))
             {
                 type = FileType.Audio;
                 return type;
             }
 
-            exts = new string[] { "avi", "mpg", "mlv", "mpe", "mpeg", "mpg", "mp4", "wmf", "rm", "rmvb" };
+            exts = new string[] { "avi", "mpg", "mlv", "mpe", "mpeg", "mpg", "mp4", "wmv", "rm", "rmvb" };
             if (IsFileExt(extName, exts))
             {
                 type = FileType.Video;

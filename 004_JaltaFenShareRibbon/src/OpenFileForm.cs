@@ -157,7 +157,17 @@ namespace JaltaFen.ShareRibbon
             if (!node.IsRoot)
                 folderID = (node.Object as Folder).id;
 
-            FileList fileList = BusinessManager.FileBusiness.ListFiles(folderID, false, 0, 1, 0, 0, 1, 65535);
+            FileList fileList;
+            try
+            {
+                fileList = BusinessManager.FileBusiness.ListFiles(folderID, false, 0, 1, 0, 0, 1, 65535);
+            }
+            catch (Exception)
+            {
+                // A listing that throws is shown empty, as ListFiles returns a failed one, so the
+                // Invoke below still runs and isLoading is cleared.
+                fileList = new FileList(null);
+            }
             foreach (object obj in fileList)
             {
                 Node n = new Node();
@@ -523,6 +533,12 @@ namespace JaltaFen.ShareRibbon
         void CreateFolder(object sender, EventArgs e)
         {
             TreeNode tNode = this.trvAllFiles.SelectedNode;
+            // Nothing is selected before the root listing has finished.
+            if (tNode == null)
+                return;
+            // With a file selected, the folder is made beside it, in the file's folder.
+            if ((tNode.Tag as Node).Object is File)
+                this.trvAllFiles.SelectedNode = tNode = tNode.Parent;
             if (!(tNode.Tag as Node).IsExpand)
             {
                 isCreateFolder = true;
@@ -554,7 +570,11 @@ namespace JaltaFen.ShareRibbon
                 Folder folder = n.Object as Folder;
                 // The model and tree change only after the server call returns. Removing the node
                 // from the parent's Children keeps it from coming back on the next refresh.
-                BusinessManager.FileBusiness.DeleteFolder(folder.id);
+                if (!BusinessManager.FileBusiness.DeleteFolder(folder.id))
+                {
+                    MessageBox.Show("删除文件夹失败");
+                    return;
+                }
 
                 Node parentNode = node.Parent.Tag as Node;
                 parentNode.Children.Remove(n);
@@ -578,7 +598,11 @@ namespace JaltaFen.ShareRibbon
             {
                 Node n = node.Tag as Node;
                 File file = n.Object as File;
-                BusinessManager.FileBusiness.DeleteFile(file.id);
+                if (!BusinessManager.FileBusiness.DeleteFile(file.id))
+                {
+                    MessageBox.Show("删除文件失败");
+                    return;
+                }
 
                 Node parentNode = node.Parent.Tag as Node;
                 parentNode.Children.Remove(n);
@@ -599,6 +623,8 @@ namespace JaltaFen.ShareRibbon
                 {
                     MessageBox.Show("请输入文件夹名称");
                     node.Text = "新建文件夹";
+                    // Cancelled, so that the control does not apply the empty label afterwards.
+                    e.CancelEdit = true;
                     node.BeginEdit();
                     return;
                 }
@@ -666,6 +692,7 @@ namespace JaltaFen.ShareRibbon
                         MessageBox.Show("请输入文件夹名称");
                         // Name holds the last committed name, used to restore Text.
                         node.Text = node.Name;
+                        e.CancelEdit = true;
                         node.BeginEdit();
                         return;
                     }
@@ -694,6 +721,7 @@ namespace JaltaFen.ShareRibbon
                     {
                         MessageBox.Show("请输入文件名称");
                         node.Text = node.Name;
+                        e.CancelEdit = true;
                         node.BeginEdit();
                         return;
                     }
@@ -706,6 +734,12 @@ namespace JaltaFen.ShareRibbon
                     File file = (node.Tag as Node).Object as File;
                     string name = e.Label;
                     File f = BusinessManager.FileBusiness.RenameFile(file.id, name);
+                    if (f == null)
+                    {
+                        MessageBox.Show("重命名文件失败");
+                        node.BeginEdit();
+                        return;
+                    }
                     (node.Tag as Node).Object = f;
                     node.Name = f.name;
                     node.Text = f.name;

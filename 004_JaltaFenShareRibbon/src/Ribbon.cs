@@ -91,7 +91,9 @@ namespace JaltaFen.ShareRibbon
             if (MessageBox.Show(upgradeTip, "Nimbus Office插件", MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
                 var progressForm = new UpgradeProgressForm();
-                var savePath = String.Format("{0}JaltaFen\\{1}", Path.GetTempPath(), "upgrade.exe");
+                // A new folder for each download, so that two Office programs upgrading at once do
+                // not write or start the same file.
+                var savePath = String.Format("{0}JaltaFen\\{1}\\{2}", Path.GetTempPath(), Guid.NewGuid().ToString("N"), "upgrade.exe");
                 var upgrade = progressForm.Upgrade(downloadUrl, savePath);
                 if (upgrade == true)
                 {
@@ -122,6 +124,7 @@ namespace JaltaFen.ShareRibbon
             {
                 var loginForm = new LoginForm();
                 loginForm.ShowDialog();
+                loginForm.Dispose();
             }
             return BusinessManager.UserBusiness.IsLogin;
         }
@@ -139,6 +142,7 @@ namespace JaltaFen.ShareRibbon
 
             var saveFileForm = new SaveFileForm();
             var asksave= saveFileForm.AskSaveFile(out fid, out fileName, out filePath);
+            saveFileForm.Dispose();
             if (asksave==false)
             {
                 return false;
@@ -147,11 +151,13 @@ namespace JaltaFen.ShareRibbon
             var progressForm = new SaveFileProgressForm();
 
             var upload = progressForm.Upload(fid, fileName, filePath);
+            progressForm.Dispose();
 
             if (upload)
             {
                 var resultForm = new SaveResultForm();
                 resultForm.ShowDialog();
+                resultForm.Dispose();
                 return true;
             }
             return false;
@@ -192,12 +198,14 @@ namespace JaltaFen.ShareRibbon
                 var openFileForm = new OpenFileForm();
 
                 var file = openFileForm.AskOpenFile(out fid, out fileName);
+                openFileForm.Dispose();
 
                 if (file == null) return;
 
                 var progresForm = new OpenFileProgressForm();
 
                 var download = progresForm.Download(file,fid, fileName);
+                progresForm.Dispose();
                 if (string.IsNullOrWhiteSpace(download))
                 {
                     return;
@@ -217,6 +225,7 @@ namespace JaltaFen.ShareRibbon
         {
             var settingForm = new SettingForm();
             settingForm.ShowDialog();
+            settingForm.Dispose();
         }
 
         private bool checkIsSavedInServer()
@@ -276,6 +285,7 @@ namespace JaltaFen.ShareRibbon
 
                     var sharedForm = new SharedForm(fileName, uploadFileElement.FileID);
                     sharedForm.ShowDialog();
+                    sharedForm.Dispose();
                     
                 }
             }

@@ -174,8 +174,18 @@ namespace JaltaFen.ShareRibbon
         /// <param name="id">文件夹ID</param>
         private void ExpandNodeWithFiles(Node node, long id)
         {
-            FileList listFile = BusinessManager.FileBusiness.ListFiles(
-                id, false, 2, 1, 0, 0, 1, 65535);
+            FileList listFile;
+            try
+            {
+                listFile = BusinessManager.FileBusiness.ListFiles(
+                    id, false, 2, 1, 0, 0, 1, 65535);
+            }
+            catch (Exception)
+            {
+                // A listing that throws is shown empty, as ListFiles returns a failed one, so
+                // ExpandNode still reaches its end and clears isLoading.
+                listFile = new FileList(null);
+            }
             foreach (object fileEntity in listFile)
             {
                 Node fileNode = new Node();
@@ -239,6 +249,9 @@ namespace JaltaFen.ShareRibbon
             Node node = treeNode.Tag as Node;
             foreach (Node child in node.Children)
             {
+                // The listing also gives files, which this folder tree does not show.
+                if (!(child.Object is Folder))
+                    continue;
                 TreeNode tnChild = new TreeNode();
                 //当 child.Object 为 Folder 时
                 if(child.Object is Folder)
@@ -384,7 +397,9 @@ namespace JaltaFen.ShareRibbon
             TreeNode selectTreeNode = trvAllFolders.SelectedNode;
             if(selectTreeNode == null)
             {
-                // With no selection, the root is used.
+                // With no selection, the root is used, once the first load has added it.
+                if (trvAllFolders.Nodes.Count == 0)
+                    return;
                 selectTreeNode = trvAllFolders.Nodes[0];
             }
             string newfilename = txbFileName.Text;
@@ -493,6 +508,9 @@ namespace JaltaFen.ShareRibbon
         private void CreateFolder(object sender, EventArgs e)
         {
             TreeNode tn = trvAllFolders.SelectedNode;
+            // Nothing is selected before the first load has added the root.
+            if (tn == null)
+                return;
             // If the node is not yet expanded, creation is deferred. BeforeExpand, or the load
             // started from it, calls _CreateFolder.
             if(!(tn.Tag as Node).IsExpand)
@@ -534,7 +552,11 @@ namespace JaltaFen.ShareRibbon
             {
                 Node node = tn.Tag as Node;
                 Folder folder = node.Object as Folder;
-                BusinessManager.FileBusiness.DeleteFolder(folder.id);
+                if(!BusinessManager.FileBusiness.DeleteFolder(folder.id))
+                {
+                    MessageBox.Show("删除文件夹失败");
+                    return;
+                }
                 Node parent = tn.Parent.Tag as Node;
                 // The node is removed from the model as well as from the view, so a later refresh
                 // does not bring it back.
@@ -558,6 +580,8 @@ namespace JaltaFen.ShareRibbon
                 {
                     MessageBox.Show("请输入文件夹名称");
                     tn.Text = "新建文件夹";
+                    // Cancelled, so that the control does not apply the empty label afterwards.
+                    e.CancelEdit = true;
                     tn.BeginEdit();
                     return;
                 }
@@ -620,6 +644,7 @@ namespace JaltaFen.ShareRibbon
                     MessageBox.Show("请输入文件夹名称");
                     // Name holds the last confirmed folder name and is used to restore the label.
                     tn.Text = tn.Name;
+                    e.CancelEdit = true;
                     tn.BeginEdit();
                     return;
                 }

@@ -27,6 +27,8 @@ namespace JaltaFen.ShareRibbon
             this.error = null;
             BusinessManager.FileBusiness.DownloadFileAsync(url, path, new FileService.ProgressChangedEventHandler(this.ProgressChange), new FileService.CompletedEventHandler(this.DownloadComplete));
             base.ShowDialog();
+            // Closed with the window's close button while downloading, the download is stopped too.
+            BusinessManager.FileBusiness.CancelAsyncDownloadFile();
             return this.result;
         }
 

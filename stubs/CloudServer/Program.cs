@@ -286,9 +286,9 @@ namespace JaltaFen.CloudServer
                     return new XElement("userLogout");
 
                 case "listFiles.action":
-                    // fileType: 0 folders and files (OpenFileForm), 1 files only (FileBusiness.SaveFile), 2 folders only (SaveFileForm)
+                    // fileType, as FileBusiness.ListFiles tells it: 0 all files, 1 pictures, 2 word, 3 excel, 4 ppt, 5 txt; folders are always listed
                     long fileType = number("fileType");
-                    IEnumerable<Item> list = children(folderOrRoot(number("folderId"))).Where(i => fileType == 0 || i.IsFolder == (fileType == 2));
+                    IEnumerable<Item> list = children(folderOrRoot(number("folderId"))).Where(i => i.IsFolder || fileType == 0 || TypeOf(i.Name) == fileType);
                     return new XElement("listFiles", new XElement("fileList", list.OrderBy(i => !i.IsFolder).ThenBy(i => i.Name, StringComparer.Ordinal).Select(ToXml)));
                 case "createFolder.action":
                     long parentId = folderOrRoot(number("parentFolderId"));
@@ -318,7 +318,8 @@ namespace JaltaFen.CloudServer
                     long folderId = folderOrRoot(number("parentFolderId"));
                     string fileName = text("fileName"), md5 = text("md5").ToUpperInvariant();
                     long size = number("size");
-                    Item old = children(folderId).FirstOrDefault(i => i.Name == fileName && !i.IsFolder);
+                    // baseFileId names the file that the upload replaces; without it the name must be free
+                    Item old = text("baseFileId") == "" ? null : find(number("baseFileId"), false);
                     checkName(folderId, fileName, old);
                     if (size < 0 || md5.Length != 32)
                     {
@@ -443,6 +444,14 @@ namespace JaltaFen.CloudServer
             }
             xml.Add(new XElement("createDate", item.Created.ToString("yyyy-MM-dd HH:mm:ss")), new XElement("rev", item.Rev));
             return xml;
+        }
+
+        /// <summary>listFiles' fileType of a file, by its extension: 1 pictures, 2 word, 3 excel, 4 ppt, 5 txt, 0 any other.</summary>
+        private static long TypeOf(string name)
+        {
+            string extension = Path.GetExtension(name).TrimStart('.').ToLowerInvariant();
+            string[] types = { "jpg jpeg png gif bmp", "doc docx", "xls xlsx", "ppt pptx", "txt" };
+            return Array.FindIndex(types, t => t.Split(' ').Contains(extension)) + 1;
         }
 
         private static byte[] ReadBody(HttpListenerRequest request)

@@ -107,14 +107,19 @@ namespace JaltaFen.ClientLibrary.Command
         /// <returns>返回响应字符串</returns>
         public virtual string GetResponseString(HttpWebRequest request)
         {
-            // Any failure, including a non-2xx status that GetResponse raises as WebException,
-            // yields null; the body of an error response is then never read.
+            // A non-2xx status that GetResponse raises as WebException still yields the body of
+            // the error response; any other failure yields null.
             HttpWebResponse response =null;
             string resultString=null;
             try
             {
                 response = (HttpWebResponse)request.GetResponse();
                 resultString= ReadResponseString(response);
+            }
+            catch (WebException ex)
+            {
+                if (ex.Response != null)
+                    resultString = ReadResponseString((HttpWebResponse)ex.Response);
             }
             catch
             {

@@ -28,8 +28,8 @@ namespace JaltaFen.ClientLibrary.Command
 			{
 				string value = parameters[key];
 				string pair = String.Format("{0}={1}&", 
-					Uri.EscapeUriString(key),
-					Uri.EscapeUriString(value));
+					Uri.EscapeDataString(key),
+					Uri.EscapeDataString(value));
 				builder.Append(pair);
 			}
 			

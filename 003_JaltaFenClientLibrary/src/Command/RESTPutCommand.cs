@@ -17,15 +17,15 @@ namespace JaltaFen.ClientLibrary.Command
         {
             try
             {
-                // The whole buffer is written as the body; a null putBuffer or a write failure is
-                // swallowed, and the request is still sent.
+                // The whole buffer is written as the body; a null putBuffer or a write failure
+                // aborts the request, so it fails instead of going out with a partial body.
                 using (Stream stream = request.GetRequestStream())
                 {
                     stream.Write(putBuffer, 0, putBuffer.Length);
                     stream.Close();
                 }
             }
-            catch { }
+            catch { request.Abort(); }
         }
 
         /// <summary>

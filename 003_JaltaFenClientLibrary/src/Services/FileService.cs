@@ -190,7 +190,8 @@ namespace JaltaFen.ClientLibrary.Services
         /// <param name="uploadFileID"></param>
         /// <param name="start"></param>
         /// <param name="end"></param>
-        public void UploadFile(string uploadUrl,byte[] fileBuffer, UInt64 uploadFileID, int start, int end)
+        /// <returns>是否成功</returns>
+        public bool UploadFile(string uploadUrl,byte[] fileBuffer, UInt64 uploadFileID, int start, int end)
         {
             Uri uri = new Uri(uploadUrl);
 
@@ -212,10 +213,9 @@ namespace JaltaFen.ClientLibrary.Services
 
             command.putBuffer = fileBuffer;
 
-            // The result is ignored, so a failed chunk is not reported to the caller.
             client.ExecCommand(command, headers);
 
-            return;
+            return command.isExecSucceed;
         }
 
         /// <summary>
@@ -306,7 +306,8 @@ namespace JaltaFen.ClientLibrary.Services
         /// 删除文件夹
         /// </summary>
         /// <param name="folderID"></param>
-        public void DeleteFolder(Int64 folderID)
+        /// <returns>是否成功</returns>
+        public bool DeleteFolder(Int64 folderID)
         {
             //构造POST命令action
             RESTPostCommand command = new RESTPostCommand();
@@ -316,11 +317,11 @@ namespace JaltaFen.ClientLibrary.Services
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
             XmlElement element = (XmlElement)client.ExecCommand(command, headers);
 
-            // Failure is not reported to the caller.
             if (!command.isExecSucceed)
             {
-                return;
+                return false;
             }
+            return true;
         }
         #endregion
 
@@ -356,7 +357,8 @@ namespace JaltaFen.ClientLibrary.Services
         /// 删除文件
         /// </summary>
         /// <param name="fileID"></param>
-        public void DeleteFile(UInt64 fileID)
+        /// <returns>是否成功</returns>
+        public bool DeleteFile(UInt64 fileID)
         {
             //构造POST命令action
             RESTPostCommand command = new RESTPostCommand();
@@ -366,11 +368,12 @@ namespace JaltaFen.ClientLibrary.Services
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
             XmlElement element = (XmlElement)client.ExecCommand(command, headers);
 
-            // As with DeleteFolder, a failed delete returns silently.
+            // As with DeleteFolder, a failed delete returns false.
             if (!command.isExecSucceed)
             {
-                return;
+                return false;
             }
+            return true;
         }
 
         /// <summary>
@@ -460,9 +463,9 @@ namespace JaltaFen.ClientLibrary.Services
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
             XmlElement element = (XmlElement)client.ExecCommand(command, headers);
 
-            // Any error code counts as not bound, but a network failure leaves errorCode null and
-            // returns true.
-            if (!String.IsNullOrWhiteSpace(command.errorCode))
+            // Any error code counts as not bound, and so does a network failure, which leaves
+            // errorCode null.
+            if (!command.isExecSucceed)
             {
                 return false;
             }
