@@ -201,13 +201,19 @@ namespace JaltaFen.Tests
         }
 
         [Fact]
-        public void NoServer_LoginFailsWithNetworkError()
+        public void NoServer_LoginAndDeleteFail()
         {
             RESTClient client = new RESTClient("YOUR_APP_KEY", "YOUR_APP_SECRET", CloudServerFixture.Host, CloudServerFixture.FreePort());
             UserBusiness users = BusinessFactory.GetUserBusiness(ServiceFactory.GetUserService(client));
 
             Assert.False(users.UserLogin(CloudServerFixture.UserName, CloudServerFixture.Password, "1.5"));
             Assert.Equal("NetworkError", users.GetLastError.Code);
+
+            // logged in, then the server is gone: a POST fails as the GET does, and throws nothing
+            client = client.CopyNewClient(client.host, CloudServerFixture.Port);
+            Assert.True(BusinessFactory.GetUserBusiness(ServiceFactory.GetUserService(client)).UserLogin(CloudServerFixture.UserName, CloudServerFixture.Password, "1.5"));
+            client = client.CopyNewClient(client.host, CloudServerFixture.FreePort());
+            Assert.False(BusinessFactory.GetFileBusiness(ServiceFactory.GetFileService(client)).DeleteFolder(UnknownId));
         }
 
         [Fact]

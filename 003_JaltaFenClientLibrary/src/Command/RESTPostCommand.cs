@@ -44,10 +44,19 @@ namespace JaltaFen.ClientLibrary.Command
                 byte[] data = Encoding.UTF8.GetBytes(sb.ToString());
 
                 //写入post请求体
-                using (Stream stream = request.GetRequestStream())
+                try
                 {
-                    stream.Write(data, 0, data.Length);
-                    stream.Close();
+                    using (Stream stream = request.GetRequestStream())
+                    {
+                        stream.Write(data, 0, data.Length);
+                        stream.Close();
+                    }
+                }
+                catch
+                {
+                    // A write that fails, as with no network, aborts the request, so that the
+                    // command fails as a GET does instead of throwing to its caller.
+                    request.Abort();
                 }
             }
         }
