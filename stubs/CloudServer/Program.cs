@@ -1,4 +1,4 @@
-// Stand-in for the cloud drive's REST service that 003_JaltaFenClientLibrary calls (the maker's server,
+// Stand-in for the cloud drive's REST service that JaltaFen.ClientLibrary calls (the maker's server,
 // which can't be had here). A small working server on 127.0.0.1: it holds the users of users.xml, their
 // sessions, folder trees and file bytes in memory, checks the app and session signatures, takes chunked
 // uploads and serves downloads, and answers in the element names the client's Entities parse.
