@@ -137,11 +137,11 @@ namespace JaltaFen.ShareRibbon
         {
 
             long fid = 0;
+            string folderPath = null;
             string fileName = null;
-            string filePath = null;
 
             var saveFileForm = new SaveFileForm();
-            var asksave= saveFileForm.AskSaveFile(out fid, out fileName, out filePath);
+            var asksave= saveFileForm.AskSaveFile(out fid, out folderPath, out fileName);
             saveFileForm.Dispose();
             if (asksave==false)
             {
@@ -150,7 +150,7 @@ namespace JaltaFen.ShareRibbon
 
             var progressForm = new SaveFileProgressForm();
 
-            var upload = progressForm.Upload(fid, fileName, filePath);
+            var upload = progressForm.Upload(fid, folderPath, fileName);
             progressForm.Dispose();
 
             if (upload)
@@ -193,19 +193,19 @@ namespace JaltaFen.ShareRibbon
             if (AskLogin())
             {
                 long fid;
-                string fileName;
+                string folderPath;
 
                 var openFileForm = new OpenFileForm();
 
-                var file = openFileForm.AskOpenFile(out fid, out fileName);
+                var file = openFileForm.AskOpenFile(out fid, out folderPath);
                 openFileForm.Dispose();
 
                 if (file == null) return;
 
-                var progresForm = new OpenFileProgressForm();
+                var progressForm = new OpenFileProgressForm();
 
-                var download = progresForm.Download(file,fid, fileName);
-                progresForm.Dispose();
+                var download = progressForm.Download(file,fid, folderPath);
+                progressForm.Dispose();
                 if (string.IsNullOrWhiteSpace(download))
                 {
                     return;
