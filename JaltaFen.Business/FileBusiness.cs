@@ -186,8 +186,8 @@ namespace JaltaFen.Business
         {
 
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-            byte[] hcp = md5.ComputeHash(buffer);
-            string result = BitConverter.ToString(hcp);
+            byte[] hash = md5.ComputeHash(buffer);
+            string result = BitConverter.ToString(hash);
             result = result.Replace("-", "");
             return result;
         }

@@ -67,8 +67,8 @@ namespace JaltaFen.ShareRibbon
             }
             else
             {
-                Error getLastError = BusinessManager.UserBusiness.GetLastError;
-                if (getLastError.Code != "NetworkError")
+                Error lastError = BusinessManager.UserBusiness.GetLastError;
+                if (lastError.Code != "NetworkError")
                 {
                     MessageBox.Show("用户名或密码错误", "登录失败");
                 }

@@ -704,16 +704,16 @@ namespace JaltaFen.ShareRibbon
 
                     Folder folder = (node.Tag as Node).Object as Folder;
                     string name = e.Label;
-                    Folder c = BusinessManager.FileBusiness.RenameFolder(folder.id, name);
-                    if (c == null)
+                    Folder newFolder = BusinessManager.FileBusiness.RenameFolder(folder.id, name);
+                    if (newFolder == null)
                     {
                         MessageBox.Show("重命名文件夹失败");
                         node.BeginEdit();
                         return;
                     }
-                    (node.Tag as Node).Object = c;
-                    node.Name = c.name;
-                    node.Text = c.name;
+                    (node.Tag as Node).Object = newFolder;
+                    node.Name = newFolder.name;
+                    node.Text = newFolder.name;
                 }
                 else if ((node.Tag as Node).Object is File)
                 {

@@ -212,10 +212,10 @@ namespace RegisterAddIn
 
             // Names are matched as case-insensitive substrings. Any process whose name merely
             // contains "excel", "winword" or "powerpnt" also blocks uninstall.
-            string[] ProcessesName = new string[3]{"excel", "winword", "powerpnt"};
+            string[] processNames = new string[3]{"excel", "winword", "powerpnt"};
             // This loop blocks until no matching process remains. The user closes Office and
             // dismisses the box to check again.
-            while(SearchProcesses(ProcessesName) == true){
+            while(SearchProcesses(processNames) == true){
                 MessageBox.Show("无法卸载，请检查是否已退出所有Office客户端");
             }
 
@@ -240,12 +240,12 @@ namespace RegisterAddIn
             UninstallAddIn(localMachineRegistry, AddInType.PowerPoint, "12.0", "JaltaFen.AddIn");
 
             // 清理残留文件
-            string AppDataPath = string.Format("{0}\\\\{1}", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "JaltaFen\\");
+            string appDataPath = string.Format("{0}\\\\{1}", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "JaltaFen\\");
             // The folder is removed recursively. Any failure, including the folder being absent,
             // is ignored so the uninstall still completes.
             try
             {
-                System.IO.Directory.Delete(AppDataPath, true);
+                System.IO.Directory.Delete(appDataPath, true);
             }
             catch
             {}
@@ -255,15 +255,15 @@ namespace RegisterAddIn
         /// Returns true on the first matching process. If enumerating processes throws, it reports
         /// false, so the uninstall continues.
         /// </summary>
-        private bool SearchProcesses(string[] ProcessesName)
+        private bool SearchProcesses(string[] processNames)
         {
             try
             {
-                foreach (Process Process in Process.GetProcesses())
+                foreach (Process process in Process.GetProcesses())
                 {
-                    foreach (string Name in ProcessesName)
+                    foreach (string name in processNames)
                     {
-                        if (Process.ProcessName.IndexOf(Name, StringComparison.OrdinalIgnoreCase) != -1)
+                        if (process.ProcessName.IndexOf(name, StringComparison.OrdinalIgnoreCase) != -1)
                             return true;
                     }
                 }
