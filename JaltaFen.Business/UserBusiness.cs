@@ -76,7 +76,7 @@ namespace JaltaFen.Business
                 productName = productName.Substring(0, 20);
             }
 
-            StringBuilder sn = new StringBuilder(128); ;
+            StringBuilder sn = new StringBuilder(128);
             GenerateClientID(sn);
             string clientSN = sn.ToString();
             bool ret = userService.UserLogin(username, password, version, clientSN, productName, productVersion);

@@ -10,20 +10,17 @@ namespace JaltaFen.ClientLibrary
     {
         public static UserService GetUserService(RESTClient client)
         {
-            UserService service = new UserService(client);
-            return service;
+            return new UserService(client);
         }
 
         public static FileService GetFileService(RESTClient client)
         {
-            FileService service = new FileService(client);
-            return service;
+            return new FileService(client);
         }
 
         public static ApplicationService GetApplicationService(RESTClient client)
         {
-            ApplicationService service = new ApplicationService(client);
-            return service;
+            return new ApplicationService(client);
         }
     }
 }

@@ -75,8 +75,7 @@ namespace JaltaFen.ShareRibbon
 
         public stdole.IPictureDisp GetImage(string imageName)
         {
-            Image image=null;
-            image = (Image)Resources.ResourceManager.GetObject(imageName, Resources.Culture);
+            Image image = (Image)Resources.ResourceManager.GetObject(imageName, Resources.Culture);
             return PictureConverter.ImageToPictureDisp(image);
         }
          

@@ -107,8 +107,7 @@ namespace JaltaFen.ShareRibbon
 
         private void ProgressChange(long BytesReceived, long TotalBytesToReceive)
         {
-            int num = (int) ((BytesReceived * 100L) / TotalBytesToReceive);
-            this.pgbDownload.Value = num;
+            this.pgbDownload.Value = (int) ((BytesReceived * 100L) / TotalBytesToReceive);
         }
     }
 }

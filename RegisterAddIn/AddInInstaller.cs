@@ -89,9 +89,9 @@ namespace RegisterAddIn
                 // and has up limit of 
                 // int.MaxValue, counter is capped at int.MaxValue
                 counter = (int)counterValue;
-                if ((int)counterValue != int.MaxValue)
+                if (counter != int.MaxValue)
                 {
-                    counter = (int)counterValue + 1;
+                    counter = counter + 1;
                 }
 
             }

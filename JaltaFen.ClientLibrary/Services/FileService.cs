@@ -81,8 +81,7 @@ namespace JaltaFen.ClientLibrary.Services
                 return null;
             }
 
-            string url = element.InnerText;
-            return url;
+            return element.InnerText;
         }
 
         /// <summary>
@@ -315,7 +314,7 @@ namespace JaltaFen.ClientLibrary.Services
             command.parameters.Add("folderId", folderID.ToString());
 
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
-            XmlElement element = (XmlElement)client.ExecCommand(command, headers);
+            client.ExecCommand(command, headers);
 
             if (!command.isExecSucceed)
             {
@@ -366,7 +365,7 @@ namespace JaltaFen.ClientLibrary.Services
             command.parameters.Add("fileId", fileID.ToString());
 
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
-            XmlElement element = (XmlElement)client.ExecCommand(command, headers);
+            client.ExecCommand(command, headers);
 
             // As with DeleteFolder, a failed delete returns false.
             if (!command.isExecSucceed)
@@ -393,7 +392,7 @@ namespace JaltaFen.ClientLibrary.Services
             command.parameters.Add("shareEmail", shareEmail);
 
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
-            XmlElement element = (XmlElement)client.ExecCommand(command, headers);
+            client.ExecCommand(command, headers);
 
             return command.isExecSucceed;
         }
@@ -416,7 +415,7 @@ namespace JaltaFen.ClientLibrary.Services
             command.parameters.Add("shareFileMsg", shareFileMsg);
 
             NameValueCollection headers = client.CreateSignatureHeaders(command.action, command.method);
-            XmlElement element = (XmlElement)client.ExecCommand(command, headers);
+            client.ExecCommand(command, headers);
 
             return command.isExecSucceed;
         }
@@ -441,8 +440,7 @@ namespace JaltaFen.ClientLibrary.Services
                 return null;
             }
 
-            string msg = element.InnerText;
-            return msg;
+            return element.InnerText;
         }
 
         /// <summary>

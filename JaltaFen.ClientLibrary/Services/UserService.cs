@@ -50,8 +50,7 @@ namespace JaltaFen.ClientLibrary.Services
             // On failure element may be null, which Error reports as NetworkError.
             if (!command.isExecSucceed)
             {
-               Error error= new Error(element);
-               LastError = error;
+               LastError = new Error(element);
                return command.isExecSucceed;
             }
             //构造UserSession实体类
@@ -87,8 +86,7 @@ namespace JaltaFen.ClientLibrary.Services
 
             if (!command.isExecSucceed)
             {
-                Error error = new Error(element);
-                LastError = error;
+                LastError = new Error(element);
                 return null;
             }
 
@@ -120,8 +118,7 @@ namespace JaltaFen.ClientLibrary.Services
 
             if (!command.isExecSucceed)
             {
-                Error error = new Error(element);
-                LastError = error;
+                LastError = new Error(element);
                 return null;
             }
 
