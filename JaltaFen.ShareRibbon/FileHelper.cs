@@ -36,7 +36,7 @@ namespace JaltaFen.ShareRibbon
                 case FileType.Archive:
                     name = "Archive";
                     break;
-                // Any value without a case here, including FileType.Unknow, gives "Unknow".
+                // Any value without a case here, including FileType.Unknown, gives "Unknow".
                 default:
                     name = "Unknow";
                     break;
@@ -64,11 +64,11 @@ namespace JaltaFen.ShareRibbon
 
         /// <summary>
         /// Only the text after the last dot counts: "Q3.v2.XLSX" gives "xlsx", so Excel. A name
-        /// without a dot, or ending in a dot, gives Unknow, as does any extension in no list.
+        /// without a dot, or ending in a dot, gives Unknown, as does any extension in no list.
         /// </summary>
         public static FileType TypeFromFileName(string filename)
         {
-            FileType type = FileType.Unknow;
+            FileType type = FileType.Unknown;
             string[] exts = null;
             string extName = filename;
 

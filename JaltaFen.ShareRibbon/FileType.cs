@@ -1,11 +1,11 @@
 namespace JaltaFen.ShareRibbon
 {
     /// <summary>
-    /// Unknow is zero, the default for unset values; inserting members renumbers later ones.
+    /// Unknown is zero, the default for unset values; inserting members renumbers later ones.
     /// </summary>
     public enum FileType
     {
-        Unknow = 0,
+        Unknown = 0,
         Excel,
         Word,
         PowerPoint,

@@ -227,7 +227,7 @@ namespace JaltaFen.ShareRibbon
                     tNode.ImageKey = defaultFileKey;
                     tNode.SelectedImageKey = defaultFileKey;
 
-                    if (fType != FileType.Unknow)
+                    if (fType != FileType.Unknown)
                     {
                         tNode.ImageKey = FileHelper.FileTypeName(fType);
                         tNode.SelectedImageKey = FileHelper.FileTypeName(fType);
@@ -677,9 +677,9 @@ namespace JaltaFen.ShareRibbon
                 node.Name = f.name;
                 node.Text = f.name;
 
-                Node ns = pNode.Tag as Node;
+                Node parentNode = pNode.Tag as Node;
                 // Without this the new folder would vanish on the next rebuild.
-                ns.Children.Add(n);
+                parentNode.Children.Add(n);
 
                 this.trvAllFiles.SelectedNode = node;
             }

@@ -22,9 +22,9 @@ namespace JaltaFen.Tests
         [InlineData("song.mp3", FileType.Audio)]
         [InlineData("clip.rmvb", FileType.Video)]
         [InlineData("backup.7z", FileType.Archive)]
-        [InlineData("notes.txt", FileType.Unknow)]
-        [InlineData("README", FileType.Unknow)]
-        [InlineData("draft.", FileType.Unknow)]
+        [InlineData("notes.txt", FileType.Unknown)]
+        [InlineData("README", FileType.Unknown)]
+        [InlineData("draft.", FileType.Unknown)]
         public void TypeFromFileName_ClassifiesByLastExtension(string name, FileType expected)
         {
             Assert.Equal(expected, FileHelper.TypeFromFileName(name));
