@@ -641,6 +641,7 @@ namespace JaltaFen.ShareRibbon
                     {
                         MessageBox.Show("已存在同名的文件夹");
                         node.Text = "新建文件夹";
+                        e.CancelEdit = true;
                         node.BeginEdit();
                         return;
                     }

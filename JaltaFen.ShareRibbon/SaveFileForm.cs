@@ -598,6 +598,7 @@ namespace JaltaFen.ShareRibbon
                     {
                         MessageBox.Show("已存在同名的文件夹");
                         tn.Text = "新建文件夹";
+                        e.CancelEdit = true;
                         tn.BeginEdit();
                         return;
                     }
